@@ -21,7 +21,7 @@ namespace Tallenex.Revit.Core.Models
             _p = p;
         }
 
-        public MyStorageType Type => _p.StorageType;
+        public MyStorageType Type => (MyStorageType)_p.StorageType;
 
         public Task<object> Value
         {
@@ -36,13 +36,13 @@ namespace Tallenex.Revit.Core.Models
                 {
                     // Doubles, integers and element ids come back as their display text with
                     // units, while strings come back as stored.
-                    case MyStorageType.DOUBLE:
+                    case MyStorageType.Double:
                         return _p.AsValueString();
-                    case MyStorageType.STRING:
+                    case MyStorageType.String:
                         return _p.AsString();
-                    case MyStorageType.INTEGER:
+                    case MyStorageType.Integer:
                         return _p.AsValueString();
-                    case MyStorageType.ELEMENTID:
+                    case MyStorageType.ElementId:
                         return _p.AsValueString();
                 }
                 // Storage types not listed above, such as none, also fall back to the empty
@@ -56,19 +56,19 @@ namespace Tallenex.Revit.Core.Models
                 if (ReadOnly) return;
                 switch (Type)
                 {
-                    case MyStorageType.DOUBLE:
+                    case MyStorageType.Double:
                         // The task result is cast to the storage type, so it must already hold
                         // exactly a double, int, string or ElementId; any other type throws an
                         // invalid cast.
                         _exe.Run(() => _p.Set((double)value.Result));
                         break;
-                    case MyStorageType.INTEGER:
+                    case MyStorageType.Integer:
                         _exe.Run(() => _p.Set((int)value.Result));
                         break;
-                    case MyStorageType.STRING:
+                    case MyStorageType.String:
                         _exe.Run(() => _p.Set((string)value.Result));
                         break;
-                    case MyStorageType.ELEMENTID:
+                    case MyStorageType.ElementId:
                         _exe.Run(() => _p.Set((ElementId)value.Result));
                         break;
                     default:

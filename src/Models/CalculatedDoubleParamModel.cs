@@ -22,7 +22,7 @@ namespace Tallenex.Revit.Core.Models
 
         public IEnumerable<object> Options => new object[] { };
         public bool ReadOnly => true;
-        public MyStorageType Type => MyStorageType.DOUBLE;
+        public MyStorageType Type => MyStorageType.Double;
 
         public object Value
         {

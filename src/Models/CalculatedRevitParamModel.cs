@@ -22,7 +22,7 @@ namespace Tallenex.Revit.Core.Models
 
         public IEnumerable<object> Options => new object[] { };
 
-        public MyStorageType Type => _p.StorageType;
+        public MyStorageType Type => (MyStorageType)_p.StorageType;
 
         public object Value
         {
@@ -33,13 +33,13 @@ namespace Tallenex.Revit.Core.Models
                 if (!_p.HasValue) return string.Empty;
                 switch (Type)
                 {
-                    case MyStorageType.DOUBLE:
+                    case MyStorageType.Double:
                         return _p.AsValueString();
-                    case MyStorageType.STRING:
+                    case MyStorageType.String:
                         return _p.AsString();
-                    case MyStorageType.INTEGER:
+                    case MyStorageType.Integer:
                         return _p.AsValueString();
-                    case MyStorageType.ELEMENTID:
+                    case MyStorageType.ElementId:
                         return _p.AsValueString();
                 }
                 return string.Empty;
@@ -54,17 +54,17 @@ namespace Tallenex.Revit.Core.Models
                 if (!_p.HasValue) return ParametersConstants.EmptyValue;
                 switch (Type)
                 {
-                    case MyStorageType.DOUBLE:
+                    case MyStorageType.Double:
                         // Doubles are converted from internal units to the units of this
                         // parameter, so a caller gets project-unit numbers.
                         return _p.AsDouble().ConvertFromInternalUnitsParameter(_p);
-                    case MyStorageType.STRING:
+                    case MyStorageType.String:
                         return _p.AsString();
-                    case MyStorageType.INTEGER:
+                    case MyStorageType.Integer:
                         // Integers stay numeric here, whereas the display text may show a
                         // formatted or enum label.
                         return _p.AsInteger();
-                    case MyStorageType.ELEMENTID:
+                    case MyStorageType.ElementId:
                         // Element ids have no numeric raw form here and return the same display
                         // text as the display value.
                         return _p.AsValueString();

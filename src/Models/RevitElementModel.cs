@@ -162,7 +162,7 @@ namespace Tallenex.Revit.Core.Models
             _p = p;
         }
 
-        public MyStorageType Type => _p.StorageType;
+        public MyStorageType Type => (MyStorageType)_p.StorageType;
 
         /// <summary>
         /// Value is display text: doubles are converted to the document's visible units, and

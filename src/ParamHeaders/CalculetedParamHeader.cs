@@ -1,12 +1,10 @@
 using Autodesk.Revit.DB;
 using System;
 using System.Xml.Serialization;
-using Ac.Utilities.Timer;
 using Tallenex.Revit.Core.Models;
-using Ac.ModelExporter.HardCore.Models;
-using Ac.ModelExporter.HardCore.Records;
-using Ac.ModelExporter.HardCore.Interfaces;
-using Ac.ElementUtils;
+using Tallenex.ModelExporter.HardCore.Models;
+using Tallenex.ModelExporter.HardCore.Interfaces;
+using Tallenex.ElementUtils;
 
 namespace Tallenex.Revit.Core.ParamHeaders
 {

@@ -1,7 +1,6 @@
-using Ac.ElementUtils;
-using Ac.ModelExporter.HardCore.Interfaces;
-using Ac.ModelExporter.HardCore.Models;
-using Ac.ModelExporter.HardCore.Records;
+using Tallenex.ElementUtils;
+using Tallenex.ModelExporter.HardCore.Interfaces;
+using Tallenex.ModelExporter.HardCore.Models;
 using Tallenex.Revit.Core.Models;
 using Autodesk.Revit.DB;
 using System;

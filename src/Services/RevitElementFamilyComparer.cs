@@ -10,19 +10,19 @@ using Autodesk.Revit.UI;
 namespace Tallenex.Revit.Core.Services
 {
     /// <summary>
-    /// Equality compares the family parameters with ==, while the hash is the element's own Id.
-    /// Elements with different Ids therefore hash differently even when Equals would hold.
+    /// Equality and the hash both use the family parameter's element id, so elements of one family
+    /// compare equal and land in the same hash bucket.
     /// </summary>
     public class RevitElementFamilyComparer : IEqualityComparer<Element>
     {
         public bool Equals(Element x, Element y)
         {
-            return x.get_Parameter(BuiltInParameter.ELEM_FAMILY_PARAM) == y.get_Parameter(BuiltInParameter.ELEM_FAMILY_PARAM);
+            return x.get_Parameter(BuiltInParameter.ELEM_FAMILY_PARAM).AsElementId().IntOrLong() == y.get_Parameter(BuiltInParameter.ELEM_FAMILY_PARAM).AsElementId().IntOrLong();
         }
 
         public int GetHashCode(Element obj)
         {
-            return (obj.Id.IntOrLong()).GetHashCode();
+            return (obj.get_Parameter(BuiltInParameter.ELEM_FAMILY_PARAM).AsElementId().IntOrLong()).GetHashCode();
         }
     }
 }

@@ -227,7 +227,7 @@ namespace Tallenex.Revit.Core.Services
 
         /// <summary>
         /// Keys are UniqueIds of the expanded elements, so an assembly guid yields entries for its
-        /// subcomponents rather than itself. The value comes from IsHidden, so true means hidden.
+        /// subcomponents rather than itself. The value is !IsHidden, so true means visible.
         /// Duplicate subcomponents across guids make ToDictionary throw.
         /// </summary>
         public async Task<Dictionary<string, bool>> GetElementVisibility(string[] guids)
@@ -237,7 +237,7 @@ namespace Tallenex.Revit.Core.Services
                 var idsToCheck = guids.SelectMany(x => GetElementId(x));
 
                 var result = idsToCheck.Select(x => uiDoc.Document.GetElement(x))
-                                       .Select(x => new { guid = x.UniqueId, visible = x.IsHidden(uiDoc.ActiveView) })
+                                       .Select(x => new { guid = x.UniqueId, visible = !x.IsHidden(uiDoc.ActiveView) })
                                        .ToDictionary(x => x.guid, y => y.visible);
 
                 return result;

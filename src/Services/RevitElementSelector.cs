@@ -27,15 +27,15 @@ namespace Tallenex.Revit.Core.Services
         }
 
         /// <summary>
-        /// The document selection is set from the tracked list before that list is cleared, so the
-        /// list is not emptied first.
+        /// The tracked list is cleared first and the document selection is then set from the empty
+        /// list, so nothing stays selected.
         /// </summary>
         public void ClearSelection()
         {
             executor.Run(() =>
             {
-                activeDoc.Selection.SetElementIds(selectedElements);
                 selectedElements.Clear();
+                activeDoc.Selection.SetElementIds(selectedElements);
             });
         }
 

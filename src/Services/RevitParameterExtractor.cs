@@ -1,7 +1,6 @@
 #pragma warning disable CS0612
 using Tallenex.CollectionExtensions;
 using Tallenex.ElementUtils;
-using Tallenex.ModelExporter.HardCore;
 using Tallenex.ModelExporter.HardCore.Constants;
 using Tallenex.ModelExporter.HardCore.Interfaces;
 using Tallenex.Revit.Core.ParamHeaders;
@@ -51,8 +50,8 @@ namespace Tallenex.Revit.Core.Services
         // The type element is read before the instance, so where both give a header with the same
         // UniqueId, the type-location one is the one kept.
         Element typeEl = doc.GetElement(el.GetTypeId());
-        ExtractParamHeaders(typeEl,ParamLocation.TypeElement,map);
-        ExtractParamHeaders(el,ParamLocation.Element, map);
+        ExtractParamHeaders(typeEl,ParamLocation.type,map);
+        ExtractParamHeaders(el,ParamLocation.element, map);
       }
       return map.Values.ToArray();
     }
@@ -128,7 +127,7 @@ namespace Tallenex.Revit.Core.Services
 
 
           var header =
-            new RevitBuiltInParamHeader(doc, exe, ParamLocation.TypeElement, groupName,name,
+            new RevitBuiltInParamHeader(doc, exe, ParamLocation.type, groupName,name,
               bip,param.IsReadOnly,ParameterUtilsAc.GetParameterTypeForgeId(param.Definition).TypeId,param.StorageType.ToString() );
           // List.Contains relies on the header's own equality, so duplicates are removed only as
           // far as that equality says.

@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using Tallenex.ModelExporter.HardCore;
 using Tallenex.ModelExporter.HardCore.Constants;
 using Tallenex.Pelvodor.Mui;
 using Tallenex.ElementUtils;
@@ -147,19 +146,19 @@ public class RevitQuickParameterExtractor : IParameterExtractor
     Debug.Assert(instElement != null, nameof(instElement) + " != null");
     // The identity headers are evaluated per element guid at export time, not read from the
     // sampled element.
-    var idHeader = new DynamiclyCalulatedHeader("Element Id", ParamLocation.Element, "Identity",
+    var idHeader = new DynamiclyCalulatedHeader("Element Id", ParamLocation.element, "Identity",
       s => new ConstantParameterModel(doc.GetElement(s).Id.ToString()));
 
 
-    var uNhader = new DynamiclyCalulatedHeader("UniqueId", ParamLocation.Element, "Identity",
+    var uNhader = new DynamiclyCalulatedHeader("UniqueId", ParamLocation.element, "Identity",
       s => new ConstantParameterModel(doc.GetElement(s).UniqueId));
-    var exportIdHeader = new DynamiclyCalulatedHeader("RevitExportId", ParamLocation.Element, "Identity",
+    var exportIdHeader = new DynamiclyCalulatedHeader("RevitExportId", ParamLocation.element, "Identity",
       s => new ConstantParameterModel(ExportUtils.GetExportId(doc, doc.GetElement(s).Id).ToString()));
     List<IParamHeader> calculetedHeaders = new() { idHeader,exportIdHeader, uNhader };
-    IEnumerable<IParamHeader> elementHeaders = GetParamsByLocation(instElement, ParamLocation.Element);
-    IEnumerable<IParamHeader> typeHeaders = GetParamsByLocation(instElement, ParamLocation.TypeElement);
-    IEnumerable<IParamHeader> hostHeaders = GetParamsByLocation(instElement, ParamLocation.Host);
-    IEnumerable<IParamHeader> hostTypeHeaders = GetParamsByLocation(instElement, ParamLocation.HostType);
+    IEnumerable<IParamHeader> elementHeaders = GetParamsByLocation(instElement, ParamLocation.element);
+    IEnumerable<IParamHeader> typeHeaders = GetParamsByLocation(instElement, ParamLocation.type);
+    IEnumerable<IParamHeader> hostHeaders = GetParamsByLocation(instElement, ParamLocation.host);
+    IEnumerable<IParamHeader> hostTypeHeaders = GetParamsByLocation(instElement, ParamLocation.MEP_flow);
 
     var result = elementHeaders.Concat(typeHeaders).Concat(hostHeaders).Concat(hostTypeHeaders).Concat(calculetedHeaders);
     return result;
@@ -173,22 +172,22 @@ public class RevitQuickParameterExtractor : IParameterExtractor
   {
     switch (location)
     {
-      case ParamLocation.Element:
+      case ParamLocation.element:
         return Instance;
-      case ParamLocation.TypeElement:
+      case ParamLocation.type:
         // GetTypeId returns InvalidElementId when there is no type, not null, so this case goes on
         // to GetElement, which gives null for an invalid id.
         var TISS = Instance.GetTypeId();
 
         if (TISS == null) return null;
         return doc.GetElement(TISS);
-      case ParamLocation.Host:
+      case ParamLocation.host:
         return CalculatedParams.GetHost(Instance);
-      case ParamLocation.HostType:
+      case ParamLocation.MEP_flow:
         Element host = CalculatedParams.GetHost(Instance);
         if (host == null) return null;
         return doc.GetElement(host.GetTypeId());
-      case ParamLocation.Assebmle:
+      case ParamLocation.assembly:
         return CalculatedParams.GetAssembly(Instance);
       default: throw new NotSupportedException(string.Format(Localization.GetString("messageNotSupportedElementLocation", "Not supported Element Location {0}"), location));
     }

@@ -1,0 +1,9 @@
+namespace Tallenex.ModelExporter.HardCore.CloudAPI.Data
+{
+    public class ParameterSyncDto
+    {
+        public string Name { get; set; }
+
+        public object Value { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Tallenex.ModelExporter.HardCore.CloudAPI.Data
+{
+    public enum SyncAction
+    {
+        Create, Delete
+    }
+}

@@ -1,0 +1,7 @@
+namespace Tallenex.ModelExporter.HardCore.Interfaces
+{
+    public interface ISimpleSelector
+    {
+        Task Select(string[] guids);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Tallenex.ModelExporter.HardCore.Interfaces
+{
+    public interface ITableHeaders
+    {
+        IParamHeader[] ParamHeaders { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Tallenex.ModelExporter.HardCore.UserInterface
+{
+    public class ProgressEventArgs : EventArgs
+    {
+    }
+}
