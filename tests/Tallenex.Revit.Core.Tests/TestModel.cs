@@ -2,6 +2,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Events;
 using Tallenex.ModelExporter.HardCore.Interfaces;
 using Tallenex.Revit.Core.Executors.Executors;
 
@@ -69,7 +70,17 @@ namespace Tallenex.Revit.Core.Tests
             Space = new Space(Doc, "Office", "101", new Zone(Doc, "Zone A"));
 
             App = new UIApplication(Doc);
-            Exe = new RevitAsyncEventExecutor(Doc);
+            // The executor binds its external event to the application whose API thread creates
+            // it, as the add-in does at start-up.
+            var created = new TaskCompletionSource<RevitAsyncEventExecutor>();
+            EventHandler<IdlingEventArgs> onIdling = null;
+            onIdling = (s, e) =>
+            {
+                App.Idling -= onIdling;
+                created.TrySetResult(new RevitAsyncEventExecutor(Doc));
+            };
+            App.Idling += onIdling;
+            Exe = created.Task.Result;
         }
 
         /// <summary>
