@@ -146,7 +146,6 @@ namespace Autodesk.Revit.DB
                 all[bic] = new Category(bic);
         }
 
-        public int Size => all.Count;
         public Category get_Item(BuiltInCategory categoryId) => all.TryGetValue(categoryId, out var c) ? c : null;
         public System.Collections.IEnumerator GetEnumerator() => all.Values.GetEnumerator();
     }
@@ -181,7 +180,6 @@ namespace Autodesk.Revit.DB
         public string Name { get; }
         public CategoryType CategoryType { get; }
         public BuiltInCategory BuiltInCategory { get; }
-        public override string ToString() => Name;
     }
 
     public class Transaction : IDisposable

@@ -139,7 +139,6 @@ namespace Autodesk.Revit.DB
             this.parameters = new List<Parameter>(parameters);
         }
 
-        public int Size => parameters.Count;
         public System.Collections.IEnumerator GetEnumerator() => parameters.GetEnumerator();
     }
 

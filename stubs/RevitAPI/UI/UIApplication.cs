@@ -121,8 +121,6 @@ namespace Autodesk.Revit.UI
             this.application = application;
         }
 
-        public bool IsPending => Volatile.Read(ref pending) == 1;
-
         /// <summary>Binds the handler to the running UIApplication.</summary>
         public static ExternalEvent Create(IExternalEventHandler handler)
         {
