@@ -62,11 +62,13 @@ namespace Tallenex.Revit.Core.Extentions
         }
 
         /// <summary>
-        /// The schema is rebuilt on every call from the same GUID and definition, so reads and
-        /// writes always use an identical layout.
+        /// The schema is built once per session from this GUID and definition; later calls get the
+        /// registered one, so reads and writes always use an identical layout.
         /// </summary>
         public static Schema GetInifiniProjectIdSchema()
         {
+            var schema = Schema.Lookup(InfiniSchemaGuid);
+            if (schema != null) return schema;
             SchemaBuilder schemaBuilder = new SchemaBuilder(InfiniSchemaGuid);
             // Set Documentation for the schema. 
             schemaBuilder.SetDocumentation("String that identifies specific InfiniBim cloud project related to this model");

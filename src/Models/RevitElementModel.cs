@@ -256,8 +256,11 @@ namespace Tallenex.Revit.Core.Models
         public bool ReadOnly => _p.IsReadOnly;
 
         /// <summary>
-        /// Options are the ids of the element's valid types, as numbers.
+        /// Only the element type parameter offers choices: the ids of the element's valid types, as
+        /// numbers.
         /// </summary>
-        public IEnumerable<object> Options => _p.Element.GetValidTypes().Select(x => (object)x.IntOrLong());
+        public IEnumerable<object> Options => _p.Id.IntOrLong() == (int)BuiltInParameter.ELEM_TYPE_PARAM
+            ? _p.Element.GetValidTypes().Select(x => (object)x.IntOrLong())
+            : new object[0];
     }
 }

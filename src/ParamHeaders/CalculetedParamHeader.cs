@@ -28,6 +28,7 @@ namespace Tallenex.Revit.Core.ParamHeaders
             _executor = executor;
             _name = Name;
             _group = "Calculated";
+            _location = ParamLocation.calculate;
             _uniqueId = string.Format("{0}_{1}", Name, _location);
         }
 

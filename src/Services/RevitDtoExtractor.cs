@@ -258,10 +258,9 @@ namespace Tallenex.Revit.Core.Services
                 window.Close();
                 return result;
             }
-            catch (OperationCanceledException)
+            catch (Exception)
             {
-                // On cancel the window is closed before rethrowing. Other exceptions propagate
-                // without closing it.
+                // On cancel or any other failure the window is closed before rethrowing.
                 window.Close();
                 throw;
             }
@@ -290,12 +289,12 @@ namespace Tallenex.Revit.Core.Services
 
             for (int i = 0; i < guids.Length; i++)
             {
-                // A deleted element's category is still read, so element.Category must be
-                // resolvable for every key.
+                // An element that no longer exists in the document goes out with its guid and
+                // action only, and adds no category.
                 var element = document.GetElement(guids[i]);
                 var action = delta[guids[i]];
-                dto[i] = GetElementDto(element, action);
-                if (categories.All(x => x.CategoryId != element.Category.Id.IntOrLong()))
+                dto[i] = element == null ? new ElementDto { UniqueId = guids[i], Action = action } : GetElementDto(element, action);
+                if (element != null && categories.All(x => x.CategoryId != element.Category.Id.IntOrLong()))
                     categories.Add(new CategoryDto
                     {
                         Name = element.Category.Name,

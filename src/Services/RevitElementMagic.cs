@@ -87,9 +87,8 @@ namespace Tallenex.Revit.Core.Services
         {
             await exe.Run(() =>
             {
-                // GetElementId returns null for an unknown guid, and SelectMany then throws inside
-                // the executor. Every guid must resolve.
-                var ids = guids.SelectMany(x => GetElementId(x)).ToArray();
+                // GetElementId returns null for an unknown guid, which adds no ids.
+                var ids = guids.SelectMany(x => GetElementId(x) ?? new List<ElementId>()).ToArray();
                 uiDoc.Document.ActiveView.IsolateElementsTemporary(ids);
                 // Refreshes so the temporary isolation shows immediately.
                 uiDoc.RefreshActiveView();
@@ -107,7 +106,7 @@ namespace Tallenex.Revit.Core.Services
             }
             catch (Exception ioe)
             {
-                Console.WriteLine("Failed to hide list of elements", ioe);
+                Console.WriteLine("Failed to hide list of elements {0}", ioe.Message);
             }
         }
 
@@ -128,7 +127,7 @@ namespace Tallenex.Revit.Core.Services
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine("Failed to unhide element", ex);
+                    Console.WriteLine("Failed to unhide element {0}", ex.Message);
                 }
             }).ConfigureAwait(false);
         }
@@ -178,7 +177,7 @@ namespace Tallenex.Revit.Core.Services
             }
             catch (Exception ex)
             {
-                Console.WriteLine("Failed to Get Element Id", ex);
+                Console.WriteLine("Failed to Get Element Id {0}", ex.Message);
                 return null;
             }
         }
@@ -208,7 +207,7 @@ namespace Tallenex.Revit.Core.Services
             }
             catch (Exception ex)
             {
-                Console.WriteLine("Failed to Get Elements Id", ex);
+                Console.WriteLine("Failed to Get Elements Id {0}", ex.Message);
                 return null;
             }
         }
@@ -219,8 +218,8 @@ namespace Tallenex.Revit.Core.Services
         {
             await exe.Run(() =>
             {
-                // Same rule as IsolateElements: an unresolved guid makes SelectMany throw.
-                var elementsId = guids.SelectMany(x => GetElementId(x)).ToArray();
+                // Same rule as IsolateElements: an unresolved guid adds no ids.
+                var elementsId = guids.SelectMany(x => GetElementId(x) ?? new List<ElementId>()).ToArray();
                 uiDoc.ActiveView.HideElementsTemporary(elementsId);
             }).ConfigureAwait(false);
         }
@@ -228,13 +227,13 @@ namespace Tallenex.Revit.Core.Services
         /// <summary>
         /// Keys are UniqueIds of the expanded elements, so an assembly guid yields entries for its
         /// subcomponents rather than itself. The value is !IsHidden, so true means visible.
-        /// Duplicate subcomponents across guids make ToDictionary throw.
+        /// Unresolved guids are skipped, and an element reached twice gives one entry.
         /// </summary>
         public async Task<Dictionary<string, bool>> GetElementVisibility(string[] guids)
         {
             return await exe.Run(() =>
             {
-                var idsToCheck = guids.SelectMany(x => GetElementId(x));
+                var idsToCheck = guids.SelectMany(x => GetElementId(x) ?? new List<ElementId>()).Distinct();
 
                 var result = idsToCheck.Select(x => uiDoc.Document.GetElement(x))
                                        .Select(x => new { guid = x.UniqueId, visible = !x.IsHidden(uiDoc.ActiveView) })

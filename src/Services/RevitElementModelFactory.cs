@@ -41,8 +41,8 @@ namespace Tallenex.Revit.Core.Services
         }
 
         /// <summary>
-        /// Unlike the string overload, this one has no placeholder branch, so each id is expected
-        /// to resolve to an element.
+        /// Like the string overload, ids with no element in the document become MissingElementModel
+        /// placeholders.
         /// </summary>
         public List<IElementModel> GetItems(long[] elementIds)
         {
@@ -52,7 +52,7 @@ namespace Tallenex.Revit.Core.Services
                 var el = doc.GetElement(ElementIdWrapper.Create(elementIds[i]));
                 // The model is keyed by the element's UniqueId rather than the numeric id,
                 // matching the string overload.
-                var m = new RevitElementModel(el.UniqueId, doc, _headers);
+                IElementModel m = el == null ? new MissingElementModel() : new RevitElementModel(el.UniqueId, doc, _headers);
                 rv.Add(m);
             }
             return rv;

@@ -53,6 +53,8 @@ namespace Tallenex.Revit.Core.Services
                 // Only checked categories count here, whereas GetElementsFromCategories uses every
                 // model passed in.
                 var categories = categoryModels.Where(x => x.IsChecked).Select(x => (BuiltInCategory)x.InternalId).ToArray();
+                // No category gives no elements; the category filter takes no empty list.
+                if (categories.Length == 0) return new string[0];
                 var baseFilte = GetBaseFilter(categories);
                 var result = collector.WherePasses(baseFilte).ToElements().Select(x => x.UniqueId).ToArray();
                 return result;
@@ -68,6 +70,7 @@ namespace Tallenex.Revit.Core.Services
         {
             var collector = new FilteredElementCollector(doc);
             var categories = categoryModels.Select(x => (BuiltInCategory)x.InternalId).ToArray();
+            if (categories.Length == 0) return new IElementModel[0];
             var baseFilte = GetBaseFilter(categories);
             var r = collector.WherePasses(baseFilte).ToElementIds().Select(x => x.IntOrLong()).ToArray();
             var result = factory.GetItems(r).ToArray();

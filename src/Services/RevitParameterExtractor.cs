@@ -27,8 +27,8 @@ namespace Tallenex.Revit.Core.Services
       this.exe = exe;
       this.doc = doc;
       allParamHeaders = new Dictionary<string,IParamHeader>(50);
-      // Calculated headers go in first, so a type-object header with the same UniqueId makes
-      // Dictionary.Add throw and stops construction.
+      // Calculated headers go in first. Their UniqueIds end in "_calculate", so no type-object
+      // header shares one.
       ListCalculatedParamHeaders().ToList().ForEach(x=>allParamHeaders.Add(x.UniqueId,x));
       GetTypeParmeterList().ForEach(x=>allParamHeaders.Add(x.UniqueId,x));
     }
@@ -40,17 +40,17 @@ namespace Tallenex.Revit.Core.Services
     public  IParamHeader[] ParameterHeaders(string[] guids)
     {
       Dictionary<string,IParamHeader> map = new(100);
-      IEnumerable<Element> Instances = guids.Select(guid=>doc.GetElement(guid));
+      IEnumerable<Element> Instances = guids.Select(guid=>doc.GetElement(guid)).Where(x=>x!=null);
       // Only the first element of each category is read, so parameters that other elements of that
-      // category alone carry are missed. A guid that resolves to no element fails here on
-      // Category.
+      // category alone carry are missed. A guid that resolves to no element is skipped.
       var els = Instances.DistinctByExt(x=>x.Category.Id.IntOrLong());
       foreach (var el in els)
       {
         // The type element is read before the instance, so where both give a header with the same
-        // UniqueId, the type-location one is the one kept.
+        // UniqueId, the type-location one is the one kept. An element with no type gives only its
+        // own headers.
         Element typeEl = doc.GetElement(el.GetTypeId());
-        ExtractParamHeaders(typeEl,ParamLocation.type,map);
+        if (typeEl != null) ExtractParamHeaders(typeEl,ParamLocation.type,map);
         ExtractParamHeaders(el,ParamLocation.element, map);
       }
       return map.Values.ToArray();

@@ -59,9 +59,8 @@ public class RevitQuickParameterExtractor : IParameterExtractor
   public IParamHeader[] ParameterHeaders(string[] guids)
   {
     HashSet<IParamHeader> set = new(new ParamHeaderComparer());
-    // Only one element per category is inspected, and a guid that resolves to no element makes the
-    // Category key access throw.
-    Element[] Instances = guids.Select(x => doc.GetElement(x)).DistinctByExt(x => x.Category).ToArray();
+    // Only one element per category is inspected, and a guid that resolves to no element is skipped.
+    Element[] Instances = guids.Select(x => doc.GetElement(x)).Where(x => x != null).DistinctByExt(x => x.Category).ToArray();
 
     foreach (Element I in Instances)
     {
@@ -128,7 +127,7 @@ public class RevitQuickParameterExtractor : IParameterExtractor
       headers.AddRange(GetAllParams(category.ElementGuids.FirstOrDefault()));
     }
 
-    // Calculated headers are added first, so they win over element headers that share a UniqueId.
+    // Calculated headers are added first, and the first header of each UniqueId is kept.
     return headers.DistinctByExt(x => x.UniqueId).ToArray();
   }
 

@@ -19,7 +19,7 @@ namespace Tallenex.Revit.Core.Tests
             var all = extractor.AllParamHeaders;
             string door = model.Door.UniqueId, fire = TestModel.FireRating.ToString();
 
-            Assert.IsType<CalculetedParamHeader>(all["Level_element"]);
+            Assert.IsType<CalculetedParamHeader>(all["Level_calculate"]);
             Assert.Equal("200 mm", all["Width_MEP_flow"][door].Value);
             Assert.Equal("W1", all["Mark_host"][door].Value);
             Assert.Equal("900 mm", all["Width_type"][door].Value);
@@ -31,7 +31,7 @@ namespace Tallenex.Revit.Core.Tests
             var ids = extractor.ParameterHeaders(new[] { door }).Select(h => h.UniqueId).ToList();
             Assert.Contains(fire, ids);
             Assert.Contains("Width_type", ids);
-            Assert.Contains("Category_element", ids);
+            Assert.Contains("Category_calculate", ids);
             var byLocation = extractor.ParameterHeaders(new[] { door, model.Beam.UniqueId }, new List<ParamLocation> { ParamLocation.type, ParamLocation.host });
             Assert.Equal(new[] { "Width_type", TestModel.WoodSpecies.ToString(), "Type_host", "Length_host", "Area_host", "Mark_host", "Panels_host" },
                 byLocation.Select(h => h.UniqueId));
@@ -53,6 +53,8 @@ namespace Tallenex.Revit.Core.Tests
             Assert.Equal(ParamLocation.type, fire.Location);
             Assert.Equal("EI60", fire[model.Door.UniqueId].Value);
             Assert.Contains(headers, h => h.UniqueId == "Family_element");
+            model.Room.AddParameter(BuiltInParameter.ALL_MODEL_MARK, StorageType.String, SpecTypeId.String.Text, GroupTypeId.IdentityData, "R1");
+            Assert.Equal("Mark_element", Assert.Single(extractor.ParameterHeaders(new[] { model.Room.UniqueId, "gone" })).UniqueId);
         }
 
         [Fact]
@@ -84,6 +86,8 @@ namespace Tallenex.Revit.Core.Tests
             var all = provider.GetAllModelElements();
             var doors = await provider.GetElementsFromCategoriesAsync(new[] { Cat(BuiltInCategory.OST_Doors, false) });
             var guids = await provider.GetElementGuidsFromCategories(new[] { Cat(BuiltInCategory.OST_Walls), Cat(BuiltInCategory.OST_Doors, false) });
+            Assert.Empty(await provider.GetElementGuidsFromCategories(new[] { Cat(BuiltInCategory.OST_Walls, false) }));
+            Assert.Empty(await provider.GetElementsFromCategoriesAsync(new CategoryModel[0]));
 
             Assert.Equal(new[] { "Walls", "Doors", "Structural Framing", "Assemblies", "Rooms", "Spaces" }, all.Select(r => r.Single().Value));
             Assert.Equal(model.Door.UniqueId, Assert.Single(doors).Guid);

@@ -15,7 +15,7 @@ namespace Tallenex.Revit.Core.Tests
             using var model = new TestModel();
             var extractor = new RevitDtoExtractor(model.Doc, model.Exe);
 
-            var data = extractor.GetSyncData(new Dictionary<string, SyncAction> { { model.Door.UniqueId, SyncAction.Create }, { model.Wall.UniqueId, SyncAction.Delete } });
+            var data = extractor.GetSyncData(new Dictionary<string, SyncAction> { { model.Door.UniqueId, SyncAction.Create }, { model.Wall.UniqueId, SyncAction.Delete }, { "gone", SyncAction.Delete } });
 
             var door = data.Elements[0];
             Assert.Equal((model.Door.UniqueId, SyncAction.Create, "OST_Doors"), (door.UniqueId, door.Action, door.Category));
@@ -25,6 +25,7 @@ namespace Tallenex.Revit.Core.Tests
             Assert.Equal((model.Wall.UniqueId, SyncAction.Delete), (wall.UniqueId, wall.Action));
             Assert.Null(wall.Parameters);
             Assert.Null(wall.Category);
+            Assert.Equal(("gone", SyncAction.Delete), (data.Elements[2].UniqueId, data.Elements[2].Action));
             Assert.Equal(new[] { "Doors", "Walls" }, data.Categories.Select(c => c.Name));
             Assert.Throws<InvalidOperationException>(() => extractor.GetElementDto(model.Door, (SyncAction)9));
         }

@@ -16,13 +16,13 @@ namespace Tallenex.Revit.Core.Tests
 
             await magic.HideElements(new[] { wall, door });
             await magic.ShowElements(new[] { door });
-            var visible = await magic.GetElementVisibility(new[] { wall, door });
+            var visible = await magic.GetElementVisibility(new[] { wall, door, wall, "gone" });
             Assert.Equal(new Dictionary<string, bool> { { wall, false }, { door, true } }, visible);
 
-            await magic.IsolateElements(new[] { door });
+            await magic.IsolateElements(new[] { door, "gone" });
             Assert.Equal(new[] { model.Door.Id }, model.View.TemporarilyIsolatedIds);
             await magic.ResetTempView();
-            await magic.HideElementsTemporarel(new[] { wall });
+            await magic.HideElementsTemporarel(new[] { "gone", wall });
             Assert.Empty(model.View.TemporarilyIsolatedIds);
             Assert.Equal(new[] { model.Wall.Id }, model.View.TemporarilyHiddenIds);
             await magic.ResetTempView();
@@ -109,7 +109,8 @@ namespace Tallenex.Revit.Core.Tests
             var width = model.WallType.LookupParameter("Width");
 
             Assert.Equal(new[] { model.Wall, model.Door }, new[] { model.Wall, model.Door, wall2 }.Distinct(new RevitElementCategoryCompater()));
-            Assert.Equal(0, new RevitElementCategoryCompater().GetHashCode(new Element(model.Doc)));
+            var loose = new Element(model.Doc);
+            Assert.Equal(new[] { model.Wall, loose }, new[] { model.Wall, loose, new Element(model.Doc) }.Distinct(new RevitElementCategoryCompater()));
             Assert.Equal(new[] { model.Door, model.Wall }, new[] { model.Door, model.Wall, door2 }.Distinct(new RevitElementTypeCompater()));
             var parameters = new[] { width, model.DoorType.LookupParameter("Width"), model.Wall.LookupParameter("Mark") };
             Assert.Equal(new[] { width, parameters[2] }, parameters.Distinct(new RevitParamNameComparer()));

@@ -92,13 +92,14 @@ namespace Tallenex.Revit.Core.Executors.Executors
                         TransactionStatus ts = tr.Commit();
                         if (ts != TransactionStatus.Committed)
                         {
-                            tr.RollBack();
+                            // A failed commit may already have ended the transaction.
+                            if (tr.GetStatus() == TransactionStatus.Started) tr.RollBack();
                             throw new Exception("Something bad happened. Transaction failed. Rolled back.");
                         }
                     }
                     catch(Exception e)
                     {
-                        tr.RollBack();
+                        if (tr.GetStatus() == TransactionStatus.Started) tr.RollBack();
                         Trace.WriteLine(e.Message);
                         Trace.WriteLine(e.StackTrace);
                     }

@@ -55,7 +55,8 @@ namespace Tallenex.Revit.Core.Executors.Executors
                 }
                 if (tr.Commit() != TransactionStatus.Committed)
                 {
-                    tr.RollBack();
+                    // A failed commit may already have ended the transaction.
+                    if (tr.GetStatus() == TransactionStatus.Started) tr.RollBack();
                     Trace.WriteLine("Transaction failed. Rolled back.");
                 }
             }

@@ -52,11 +52,15 @@ namespace Autodesk.Revit.DB
 
         public ElementMulticategoryFilter(ICollection<BuiltInCategory> categories)
         {
+            if (categories.Count == 0)
+                throw new ArgumentException("The list of categories is empty.", nameof(categories));
             categoryIds = new HashSet<ElementId>(categories.Select(c => new ElementId(c)));
         }
 
         public ElementMulticategoryFilter(ICollection<ElementId> categoryIds)
         {
+            if (categoryIds.Count == 0)
+                throw new ArgumentException("The list of categories is empty.", nameof(categoryIds));
             this.categoryIds = new HashSet<ElementId>(categoryIds);
         }
 

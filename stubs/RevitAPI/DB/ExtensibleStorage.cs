@@ -51,11 +51,15 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
             return new FieldBuilder();
         }
 
+        /// <summary>Registers the schema for the session; a GUID can be registered only once.</summary>
         public Schema Finish()
         {
             if (string.IsNullOrWhiteSpace(name))
                 throw new InvalidOperationException("The schema has no name.");
-            return new Schema(guid, name, new Dictionary<string, Type>(fields));
+            var schema = new Schema(guid, name, new Dictionary<string, Type>(fields));
+            if (!Schema.Registered.TryAdd(guid, schema))
+                throw new ArgumentException("A schema with this GUID already exists.");
+            return schema;
         }
     }
 
@@ -67,6 +71,11 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
             SchemaName = name;
             Fields = fields;
         }
+
+        internal static readonly System.Collections.Concurrent.ConcurrentDictionary<Guid, Schema> Registered =
+            new System.Collections.Concurrent.ConcurrentDictionary<Guid, Schema>();
+
+        public static Schema Lookup(Guid guid) => Registered.TryGetValue(guid, out var schema) ? schema : null;
 
         public Guid GUID { get; }
         public string SchemaName { get; }
