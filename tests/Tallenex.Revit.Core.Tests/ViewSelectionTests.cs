@@ -110,6 +110,7 @@ namespace Tallenex.Revit.Core.Tests
 
             Assert.Equal(new[] { model.Wall, model.Door }, new[] { model.Wall, model.Door, wall2 }.Distinct(new RevitElementCategoryCompater()));
             var loose = new Element(model.Doc);
+            Assert.Equal(0, new RevitElementCategoryCompater().GetHashCode(loose));
             Assert.Equal(new[] { model.Wall, loose }, new[] { model.Wall, loose, new Element(model.Doc) }.Distinct(new RevitElementCategoryCompater()));
             Assert.Equal(new[] { model.Door, model.Wall }, new[] { model.Door, model.Wall, door2 }.Distinct(new RevitElementTypeCompater()));
             var parameters = new[] { width, model.DoorType.LookupParameter("Width"), model.Wall.LookupParameter("Mark") };
