@@ -22,21 +22,21 @@ namespace Tallenex.Revit.Core.ParamHeaders
         private string _uniqueId;
         private string _group;
 
-        public CalculetedParamHeader(Document doc, IAsyncExecutor executor, string Name)
+        public CalculetedParamHeader(Document doc, IAsyncExecutor executor, string name)
         {
             _doc = doc;
             _executor = executor;
-            _name = Name;
+            _name = name;
             _group = "Calculated";
             _location = ParamLocation.calculate;
-            _uniqueId = string.Format("{0}_{1}", Name, _location);
+            _uniqueId = string.Format("{0}_{1}", name, _location);
         }
 
         public override bool Equals(object obj)
         {
             if (this == obj) return true;
-            if (obj as IParamHeader == null) return false;
-            else return (obj as IParamHeader).UniqueId == _uniqueId;
+            if (!(obj is IParamHeader header)) return false;
+            else return header.UniqueId == _uniqueId;
         }
 
         public ParamLocation Location => ParamLocation.calculate;
@@ -68,23 +68,22 @@ namespace Tallenex.Revit.Core.ParamHeaders
                 Element element = _doc.GetElement(elementGuid);
                 var obj = CalculatedParams.GetCalculatedParameter(element, Name, true);
                 if (obj == null) return ConstantParameterModel.Empty;
-                else if (obj is Parameter)
+                else if (obj is Parameter par)
                 {
-                    var par = obj as Parameter;
                     if (par.StorageType == StorageType.ElementId) return new ParamAsIdModel(par);
                     else return new RevitParamModel(par,_executor);
                 }
-                else if (obj is Element)
+                else if (obj is Element related)
                 {
                     // The calculated result can itself be an element, such as a related one, and
                     // is then wrapped as an element value.
-                    return new ParamAsElementModel(obj as Element);
+                    return new ParamAsElementModel(related);
                 }
-                else if (obj is double)
+                else if (obj is double value)
                 {
                     // Doubles are bound to the element's document. Any other result type falls
                     // back to its ToString text.
-                    return new CalculatedDoubleParamModel(element.Document, (double)obj);
+                    return new CalculatedDoubleParamModel(element.Document, value);
                 }
                 else return new ConstantParameterModel(obj.ToString());
             }

@@ -47,7 +47,7 @@ namespace Tallenex.Revit.Core.ParamHeaders
         /// <summary>
         /// внутрения группа в которой лежит параметр
         /// </summary>
-        private readonly string _gruop;
+        private readonly string _group;
 
         /// <summary>
         /// Является ли параметр которо не меняется
@@ -71,8 +71,8 @@ namespace Tallenex.Revit.Core.ParamHeaders
         public override bool Equals(object obj)
         {
             if (this == obj) return true;
-            if (obj as IParamHeader == null) return false;
-            else return (obj as IParamHeader).UniqueId == _uniqueId;
+            if (!(obj is IParamHeader header)) return false;
+            else return header.UniqueId == _uniqueId;
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace Tallenex.Revit.Core.ParamHeaders
         /// <summary>
         /// внутрения группа в которой лежит параметр
         /// </summary>
-        public string Group => _gruop;
+        public string Group => _group;
 
         /// <summary>
         /// Явялется ли параметр ReadOnly
@@ -150,18 +150,18 @@ namespace Tallenex.Revit.Core.ParamHeaders
         /// INVALID. For Id INVALID, Name "Length", Location type and DataType "Double" it gives
         /// "RevitBuiltInParamHeader-Length-type-False-Double".
         /// </summary>
-        public RevitBuiltInParamHeader(Document doc, IAsyncExecutor executor, ParamLocation location, string group, string name, BuiltInParameter id, bool ReadOnly, string units, string storageType)
+        public RevitBuiltInParamHeader(Document doc, IAsyncExecutor executor, ParamLocation location, string group, string name, BuiltInParameter id, bool readOnly, string units, string storageType)
         {
             Id = id;
             _doc = doc;
             _executor = executor;
             _location = location;
             _name = name;
-            _gruop = group;
+            _group = group;
             // Key is Name plus location, for example "Length_type". The same name at two locations
             // gives two distinct columns.
             _uniqueId = string.Format("{0}_{1}", Name, _location);
-            _readOnly = ReadOnly;
+            _readOnly = readOnly;
             DataType = storageType;
             Units = units;
         }
@@ -183,25 +183,20 @@ namespace Tallenex.Revit.Core.ParamHeaders
                 // null.
                 case ParamLocation.type:
                     Element element = _doc.GetElement(elementGuid);
-                    Element elementType = _doc.GetElement(element.GetTypeId());
-                    return elementType;
+                    return _doc.GetElement(element.GetTypeId());
                 case ParamLocation.host:
-                     Element host = CalculatedParams.GetHost(_doc.GetElement(elementGuid));
-                    return host;
+                    return CalculatedParams.GetHost(_doc.GetElement(elementGuid));
                 // MEP_flow reads from the host's type, not from the host itself. With no host
                 // there is nothing to read, and the method falls through to null.
                 case ParamLocation.MEP_flow:
-                    Element MepFlow = _doc.GetElement(elementGuid);
-                    Element Flowhost = CalculatedParams.GetHost(MepFlow);
-                    if (Flowhost != null)
+                    Element host = CalculatedParams.GetHost(_doc.GetElement(elementGuid));
+                    if (host != null)
                     {
-                        Element Flowelement = _doc.GetElement(Flowhost.GetTypeId());
-                        return Flowelement;
+                        return _doc.GetElement(host.GetTypeId());
                     }
                     break;
                 case ParamLocation.assembly:
-                    Element assembly = CalculatedParams.GetAssembly(_doc.GetElement(elementGuid));                   
-                    return assembly;
+                    return CalculatedParams.GetAssembly(_doc.GetElement(elementGuid));
                 // Locations not listed here, calculate among them, return null, which the indexer
                 // turns into an empty value.
                 default:

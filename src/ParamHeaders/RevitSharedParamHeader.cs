@@ -46,7 +46,7 @@ namespace Tallenex.Revit.Core.ParamHeaders
         /// <summary>
         /// внутрения группа в которой лежит параметр
         /// </summary>
-        private  string _gruop;
+        private string _group;
 
         /// <summary>
         /// Явялется ли параметр ReadOnly
@@ -64,7 +64,7 @@ namespace Tallenex.Revit.Core.ParamHeaders
             _location = location;
             _name = paramName;
             _sharedGuid = guid;
-            _gruop = group;
+            _group = group;
             // The key is the shared GUID alone, so headers for one shared parameter at different
             // locations compare equal in Equals.
             _uniqueId = guid.ToString();
@@ -80,8 +80,8 @@ namespace Tallenex.Revit.Core.ParamHeaders
         public override bool Equals(object obj)
         {
             if (this == obj) return true;
-            if (obj as IParamHeader == null) return false;
-            else return (obj as IParamHeader).UniqueId == _uniqueId;
+            if (!(obj is IParamHeader header)) return false;
+            else return header.UniqueId == _uniqueId;
         }
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace Tallenex.Revit.Core.ParamHeaders
         /// <summary>
         /// внутрения группа в которой лежит параметр
         /// </summary>
-        public string Group => _gruop;
+        public string Group => _group;
 
         /// <summary>
         /// Генерируемый Ключ основываясь на свйствах 
@@ -178,25 +178,20 @@ namespace Tallenex.Revit.Core.ParamHeaders
                 // null.
                 case ParamLocation.type:
                     Element element = _doc.GetElement(elementGuid);
-                    Element elementType = _doc.GetElement(element.GetTypeId());
-                    return elementType;
+                    return _doc.GetElement(element.GetTypeId());
                 case ParamLocation.host:
-                    Element host = CalculatedParams.GetHost(_doc.GetElement(elementGuid));
-                    return host;
+                    return CalculatedParams.GetHost(_doc.GetElement(elementGuid));
                 // MEP_flow reads from the host's type, not from the host itself. A missing host
                 // leads to null.
                 case ParamLocation.MEP_flow:
-                    Element MepFlow = _doc.GetElement(elementGuid);
-                    Element Flowhost = CalculatedParams.GetHost(MepFlow);
-                    if (Flowhost != null)
+                    Element host = CalculatedParams.GetHost(_doc.GetElement(elementGuid));
+                    if (host != null)
                     {
-                        Element Flowelement = _doc.GetElement(Flowhost.GetTypeId());
-                        return Flowelement;
+                        return _doc.GetElement(host.GetTypeId());
                     }
                     break;
                 case ParamLocation.assembly:
-                    Element assembly = CalculatedParams.GetAssembly(_doc.GetElement(elementGuid));
-                    return assembly;
+                    return CalculatedParams.GetAssembly(_doc.GetElement(elementGuid));
                 default:
                     break;
             }
