@@ -31,22 +31,20 @@ namespace Tallenex.Revit.Core.Services
             // InternalId is cast directly to BuiltInCategory, so it must hold a built-in category
             // value.
             var categories = categoryModels.Select(x => (BuiltInCategory)x.InternalId).ToArray();
-            var CatagoryFilter = new ElementMulticategoryFilter(categories);
-            var instancefilter = new ElementIsElementTypeFilter(true);
-            var lfilter = new LogicalAndFilter(instancefilter, CatagoryFilter);
-            var result = collector.WherePasses(lfilter).ToElements().Select(x => x.UniqueId).ToArray();
-            return result;
+            var categoryFilter = new ElementMulticategoryFilter(categories);
+            var instanceFilter = new ElementIsElementTypeFilter(true);
+            var logicalFilter = new LogicalAndFilter(instanceFilter, categoryFilter);
+            return collector.WherePasses(logicalFilter).ToElements().Select(x => x.UniqueId).ToArray();
         }
 
         public string[] GetElementGuidsFromCategories(CategoryModel categoryModel)
         {
             var collector = new FilteredElementCollector(doc);
-            var catagoryFilter = (BuiltInCategory)categoryModel.InternalId;
-            var instancefilter = new ElementIsElementTypeFilter(true);
-            ElementCategoryFilter categoryFilter = new ElementCategoryFilter(catagoryFilter);
-            LogicalAndFilter logicalFilter = new LogicalAndFilter(instancefilter, categoryFilter);
-            var result = collector.WherePasses(logicalFilter).ToElements().Select(x => x.UniqueId).ToArray();
-            return result;
+            var category = (BuiltInCategory)categoryModel.InternalId;
+            var instanceFilter = new ElementIsElementTypeFilter(true);
+            ElementCategoryFilter categoryFilter = new ElementCategoryFilter(category);
+            LogicalAndFilter logicalFilter = new LogicalAndFilter(instanceFilter, categoryFilter);
+            return collector.WherePasses(logicalFilter).ToElements().Select(x => x.UniqueId).ToArray();
         }
 
         /// <summary>
@@ -55,11 +53,11 @@ namespace Tallenex.Revit.Core.Services
         /// </summary>
         public CategoryModel[] GetFilterCategories()
         {
-            var allowedCategoties = InfiniConstants.BimNavigatorHardCodedCategories
+            var allowedCategories = InfiniConstants.BimNavigatorHardCodedCategories
                 .Select(x => doc.Settings.Categories.get_Item(x))
                 .Where(x => x != null);
 
-            var categoryModels = allowedCategoties
+            var categoryModels = allowedCategories
                 .Select(x => new CategoryModel(x.Name, Enum.GetName(typeof(BuiltInCategory), x.Id.IntOrLong()), x.Id.IntOrLong()))
                 .ToArray();
 
@@ -68,8 +66,7 @@ namespace Tallenex.Revit.Core.Services
                 // Runs one collector per category, so cost grows with the number of categories.
                 categoryModel.ElementGuids = GetElementGuidsFromCategories(categoryModel);
             }
-            var check = categoryModels.Where(x => x.ElementCount > 0).ToArray();
-            return check;
+            return categoryModels.Where(x => x.ElementCount > 0).ToArray();
         }
     }
 }

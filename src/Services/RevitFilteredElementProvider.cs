@@ -30,8 +30,7 @@ namespace Tallenex.Revit.Core.Services
             ElementMulticategoryFilter categoryFilter = new ElementMulticategoryFilter(categories);
             ElementIsElementTypeFilter instanceFilter = new ElementIsElementTypeFilter(true);
             // Elements must be instances and belong to one of the categories.
-            ElementFilter filter = new LogicalAndFilter(instanceFilter, categoryFilter);
-            return filter;
+            return new LogicalAndFilter(instanceFilter, categoryFilter);
         }
 
         public IElementModel[] GetAllModelElements()
@@ -40,9 +39,8 @@ namespace Tallenex.Revit.Core.Services
             var filter = GetBaseFilter();
             // Ids are converted to numbers because the factory's long overload resolves them
             // again.
-            var r = collector.WherePasses(filter).ToElementIds().Select(x => x.IntOrLong()).ToArray();
-            var result = factory.GetItems(r).ToArray();
-            return result;
+            var ids = collector.WherePasses(filter).ToElementIds().Select(x => x.IntOrLong()).ToArray();
+            return factory.GetItems(ids).ToArray();
         }
 
         public Task<string[]> GetElementGuidsFromCategories(IEnumerable<CategoryModel> categoryModels)
@@ -55,9 +53,8 @@ namespace Tallenex.Revit.Core.Services
                 var categories = categoryModels.Where(x => x.IsChecked).Select(x => (BuiltInCategory)x.InternalId).ToArray();
                 // No category gives no elements; the category filter takes no empty list.
                 if (categories.Length == 0) return new string[0];
-                var baseFilte = GetBaseFilter(categories);
-                var result = collector.WherePasses(baseFilte).ToElements().Select(x => x.UniqueId).ToArray();
-                return result;
+                var baseFilter = GetBaseFilter(categories);
+                return collector.WherePasses(baseFilter).ToElements().Select(x => x.UniqueId).ToArray();
             });
         }
 
@@ -71,10 +68,9 @@ namespace Tallenex.Revit.Core.Services
             var collector = new FilteredElementCollector(doc);
             var categories = categoryModels.Select(x => (BuiltInCategory)x.InternalId).ToArray();
             if (categories.Length == 0) return new IElementModel[0];
-            var baseFilte = GetBaseFilter(categories);
-            var r = collector.WherePasses(baseFilte).ToElementIds().Select(x => x.IntOrLong()).ToArray();
-            var result = factory.GetItems(r).ToArray();
-            return result;
+            var baseFilter = GetBaseFilter(categories);
+            var ids = collector.WherePasses(baseFilter).ToElementIds().Select(x => x.IntOrLong()).ToArray();
+            return factory.GetItems(ids).ToArray();
         }
 
         

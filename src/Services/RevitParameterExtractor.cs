@@ -30,7 +30,7 @@ namespace Tallenex.Revit.Core.Services
       // Calculated headers go in first. Their UniqueIds end in "_calculate", so no type-object
       // header shares one.
       ListCalculatedParamHeaders().ToList().ForEach(x=>allParamHeaders.Add(x.UniqueId,x));
-      GetTypeParmeterList().ForEach(x=>allParamHeaders.Add(x.UniqueId,x));
+      GetTypeParameterList().ForEach(x=>allParamHeaders.Add(x.UniqueId,x));
     }
     public async Task<IParamHeader[]> AsyncParameterHeaders(string[] guids)
     {
@@ -40,10 +40,10 @@ namespace Tallenex.Revit.Core.Services
     public  IParamHeader[] ParameterHeaders(string[] guids)
     {
       Dictionary<string,IParamHeader> map = new(100);
-      IEnumerable<Element> Instances = guids.Select(guid=>doc.GetElement(guid)).Where(x=>x!=null);
+      IEnumerable<Element> instances = guids.Select(guid=>doc.GetElement(guid)).Where(x=>x!=null);
       // Only the first element of each category is read, so parameters that other elements of that
       // category alone carry are missed. A guid that resolves to no element is skipped.
-      var els = Instances.DistinctByExt(x=>x.Category.Id.IntOrLong());
+      var els = instances.DistinctByExt(x=>x.Category.Id.IntOrLong());
       foreach (var el in els)
       {
         // The type element is read before the instance, so where both give a header with the same
@@ -63,7 +63,7 @@ namespace Tallenex.Revit.Core.Services
     /// Adds one header per parameter of the element to the cache, keyed by UniqueId, skipping
     /// headers that the cache already holds as a value.
     /// </summary>
-    void ExtractParamHeaders(Element element, ParamLocation location,Dictionary<string,IParamHeader> cash)
+    void ExtractParamHeaders(Element element, ParamLocation location,Dictionary<string,IParamHeader> cache)
     {
       foreach (Parameter param in element.Parameters)
       {
@@ -80,9 +80,9 @@ namespace Tallenex.Revit.Core.Services
           header=new RevitBuiltInParamHeader(doc, exe, location, groupName, name, bip, param.IsReadOnly ||  !param.UserModifiable,ParameterUtilsAc.GetParameterTypeForgeId(param.Definition).TypeId,param.StorageType.ToString());
         // The check runs against values through the header's own equality, while Add works on the
         // key, so two unequal headers that share a UniqueId still throw here.
-        if(!cash.Values.Contains(header))
+        if(!cache.Values.Contains(header))
         {
-          cash.Add(header.UniqueId,header);
+          cache.Add(header.UniqueId,header);
         }
       }
     }
@@ -93,7 +93,7 @@ namespace Tallenex.Revit.Core.Services
     private string GetName(Parameter p,BuiltInParameter id)
     {
       string name=string.Empty;
-      if ((p.Definition) is InternalDefinition  id_d && id_d.BuiltInParameter!=BuiltInParameter.INVALID)
+      if (p.Definition is InternalDefinition definition && definition.BuiltInParameter!=BuiltInParameter.INVALID)
         name=LabelUtils.GetLabelFor(id);
       else name=p.Definition.Name;
       return name;
@@ -111,12 +111,12 @@ namespace Tallenex.Revit.Core.Services
     /// Collects the built-in parameter headers of every InsertableObject in the document, always
     /// marked as type-location headers.
     /// </summary>
-    List<IParamHeader> GetTypeParmeterList()
+    List<IParamHeader> GetTypeParameterList()
     {
       List<IParamHeader> headers = new List<IParamHeader>();
       FilteredElementCollector typeCollector = new FilteredElementCollector(doc);
-      var elIds = typeCollector.WherePasses(new ElementClassFilter(typeof(InsertableObject))).ToElementIds();
-      foreach (var id in elIds)
+      var ids = typeCollector.WherePasses(new ElementClassFilter(typeof(InsertableObject))).ToElementIds();
+      foreach (var id in ids)
       {
         InsertableObject el = doc.GetElement(id) as InsertableObject;
         foreach (Parameter param in el.Parameters)

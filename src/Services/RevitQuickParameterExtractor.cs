@@ -60,11 +60,11 @@ public class RevitQuickParameterExtractor : IParameterExtractor
   {
     HashSet<IParamHeader> set = new(new ParamHeaderComparer());
     // Only one element per category is inspected, and a guid that resolves to no element is skipped.
-    Element[] Instances = guids.Select(x => doc.GetElement(x)).Where(x => x != null).DistinctByExt(x => x.Category).ToArray();
+    Element[] instances = guids.Select(x => doc.GetElement(x)).Where(x => x != null).DistinctByExt(x => x.Category).ToArray();
 
-    foreach (Element I in Instances)
+    foreach (Element instance in instances)
     {
-      foreach (IParamHeader param in GetAllParams(I))
+      foreach (IParamHeader param in GetAllParams(instance))
       {
         set.Add(param);
       }
@@ -75,27 +75,25 @@ public class RevitQuickParameterExtractor : IParameterExtractor
       set.Add(p);
     }
 
-    IParamHeader[] result = set.ToArray();
-    return result;
+    return set.ToArray();
   }
 
-  public IEnumerable<IParamHeader> ParameterHeaders(string[] guids, List<ParamLocation> parameLocations)
+  public IEnumerable<IParamHeader> ParameterHeaders(string[] guids, List<ParamLocation> paramLocations)
   {
     // Headers gathered for several locations and elements are made distinct by UniqueId, keeping
     // the first of each.
-    var res = CollectParamHeadersByLocations(guids, parameLocations).DistinctByExt(x => x, new ParamHeaderComparer());
-    return res;
+    return CollectParamHeadersByLocations(guids, paramLocations).DistinctByExt(x => x, new ParamHeaderComparer());
   }
 
-  private IEnumerable<IParamHeader> CollectParamHeadersByLocations(string[] guids, List<ParamLocation> parameLocations)
+  private IEnumerable<IParamHeader> CollectParamHeadersByLocations(string[] guids, List<ParamLocation> paramLocations)
   {
     // An empty or null input of either kind gives an empty sequence instead of throwing.
-    if (guids == null || guids.Length == 0 || parameLocations == null || parameLocations.Count == 0)
+    if (guids == null || guids.Length == 0 || paramLocations == null || paramLocations.Count == 0)
     {
       yield break;
     }
 
-    foreach (var loc in parameLocations)
+    foreach (var loc in paramLocations)
     {
       foreach (var guid in guids)
       {
@@ -134,60 +132,56 @@ public class RevitQuickParameterExtractor : IParameterExtractor
   IEnumerable<IParamHeader> GetAllParams(string guid)
   {
     if (string.IsNullOrWhiteSpace(guid)) return Array.Empty<IParamHeader>();
-    Element Instance = doc.GetElement(guid);
-    return GetAllParams(Instance);
+    return GetAllParams(doc.GetElement(guid));
   }
 
   IEnumerable<IParamHeader> GetAllParams(Element instElement)
   {
     if (instElement == null) return Array.Empty<IParamHeader>();
-    // This assert can never fail, because the null case has already returned.
-    Debug.Assert(instElement != null, nameof(instElement) + " != null");
     // The identity headers are evaluated per element guid at export time, not read from the
     // sampled element.
     var idHeader = new DynamiclyCalulatedHeader("Element Id", ParamLocation.element, "Identity",
       s => new ConstantParameterModel(doc.GetElement(s).Id.ToString()));
 
 
-    var uNhader = new DynamiclyCalulatedHeader("UniqueId", ParamLocation.element, "Identity",
+    var uniqueIdHeader = new DynamiclyCalulatedHeader("UniqueId", ParamLocation.element, "Identity",
       s => new ConstantParameterModel(doc.GetElement(s).UniqueId));
     var exportIdHeader = new DynamiclyCalulatedHeader("RevitExportId", ParamLocation.element, "Identity",
       s => new ConstantParameterModel(ExportUtils.GetExportId(doc, doc.GetElement(s).Id).ToString()));
-    List<IParamHeader> calculetedHeaders = new() { idHeader,exportIdHeader, uNhader };
+    List<IParamHeader> calculatedHeaders = new() { idHeader, exportIdHeader, uniqueIdHeader };
     IEnumerable<IParamHeader> elementHeaders = GetParamsByLocation(instElement, ParamLocation.element);
     IEnumerable<IParamHeader> typeHeaders = GetParamsByLocation(instElement, ParamLocation.type);
     IEnumerable<IParamHeader> hostHeaders = GetParamsByLocation(instElement, ParamLocation.host);
     IEnumerable<IParamHeader> hostTypeHeaders = GetParamsByLocation(instElement, ParamLocation.MEP_flow);
 
-    var result = elementHeaders.Concat(typeHeaders).Concat(hostHeaders).Concat(hostTypeHeaders).Concat(calculetedHeaders);
-    return result;
+    return elementHeaders.Concat(typeHeaders).Concat(hostHeaders).Concat(hostTypeHeaders).Concat(calculatedHeaders);
   }
 
   /// <summary>
   /// Для каждого типа элемента от которого следует брать параметы у элемента есть элемент от которого брать эти параметры
   /// </summary>
   /// <exception cref="NotSupportedException"></exception>
-  Element GetElementByLocation(Element Instance, ParamLocation location)
+  Element GetElementByLocation(Element instance, ParamLocation location)
   {
     switch (location)
     {
       case ParamLocation.element:
-        return Instance;
+        return instance;
       case ParamLocation.type:
         // GetTypeId returns InvalidElementId when there is no type, not null, so this case goes on
         // to GetElement, which gives null for an invalid id.
-        var TISS = Instance.GetTypeId();
+        var typeId = instance.GetTypeId();
 
-        if (TISS == null) return null;
-        return doc.GetElement(TISS);
+        if (typeId == null) return null;
+        return doc.GetElement(typeId);
       case ParamLocation.host:
-        return CalculatedParams.GetHost(Instance);
+        return CalculatedParams.GetHost(instance);
       case ParamLocation.MEP_flow:
-        Element host = CalculatedParams.GetHost(Instance);
+        Element host = CalculatedParams.GetHost(instance);
         if (host == null) return null;
         return doc.GetElement(host.GetTypeId());
       case ParamLocation.assembly:
-        return CalculatedParams.GetAssembly(Instance);
+        return CalculatedParams.GetAssembly(instance);
       default: throw new NotSupportedException(string.Format(Localization.GetString("messageNotSupportedElementLocation", "Not supported Element Location {0}"), location));
     }
   }
@@ -202,8 +196,7 @@ public class RevitQuickParameterExtractor : IParameterExtractor
     {
       Element el = GetElementByLocation(instance, location);
       if (el == null) return new List<IParamHeader>(0);
-      var result = BuildParamHeaders(el.Parameters, location);
-      return result;
+      return BuildParamHeaders(el.Parameters, location);
     }
     catch (NotSupportedException e)
     {
@@ -259,7 +252,7 @@ public class RevitQuickParameterExtractor : IParameterExtractor
   private string Name(Parameter p, BuiltInParameter id)
   {
     string name = string.Empty;
-    if ((p.Definition) is InternalDefinition id_d && id_d.BuiltInParameter != BuiltInParameter.INVALID)
+    if (p.Definition is InternalDefinition definition && definition.BuiltInParameter != BuiltInParameter.INVALID)
       name = LabelUtils.GetLabelFor(id);
     else name = p.Definition.Name;
     return name;
