@@ -38,8 +38,8 @@ namespace Tallenex.Revit.Core.Services
         {
             exe.Run(() =>
             {
-                var element = GetElementId(guid);
-                UnhideElements(element);
+                var ids = GetElementId(guid);
+                UnhideElements(ids);
             }).ConfigureAwait(false);
         }
 
@@ -49,8 +49,8 @@ namespace Tallenex.Revit.Core.Services
             {
                 foreach (var guid in guidList)
                 {
-                    var element = GetElementId(guid);
-                    UnhideElements(element);
+                    var ids = GetElementId(guid);
+                    UnhideElements(ids);
                 }
             }).ConfigureAwait(false);
         }
@@ -77,8 +77,8 @@ namespace Tallenex.Revit.Core.Services
             {
                 foreach (var guid in guidList)
                 {
-                    var element = GetElementId(guid);
-                    HideElements(element);
+                    var ids = GetElementId(guid);
+                    HideElements(ids);
                 }
             }).ConfigureAwait(false);
         }
@@ -96,17 +96,17 @@ namespace Tallenex.Revit.Core.Services
             }).ConfigureAwait(false);
         }
 
-        private void HideElements(List<ElementId> listToUnhide)
+        private void HideElements(List<ElementId> listToHide)
         {
             try
             {
-                if (listToUnhide == null) return;
-                if (listToUnhide.Count == 0) return;
-                uiDoc.Document.ActiveView.HideElements(listToUnhide);
+                if (listToHide == null) return;
+                if (listToHide.Count == 0) return;
+                uiDoc.Document.ActiveView.HideElements(listToHide);
             }
-            catch (Exception ioe)
+            catch (Exception ex)
             {
-                Console.WriteLine("Failed to hide list of elements {0}", ioe.Message);
+                Console.WriteLine("Failed to hide list of elements {0}", ex.Message);
             }
         }
 
@@ -136,8 +136,8 @@ namespace Tallenex.Revit.Core.Services
         {
             await exe.Run(() =>
             {
-                var element = GetElementId(guid);
-                HideElements(element);
+                var ids = GetElementId(guid);
+                HideElements(ids);
             }).ConfigureAwait(false);
         }
 
@@ -149,9 +149,7 @@ namespace Tallenex.Revit.Core.Services
         /// </summary>
         private List<ElementId> GetElementId(string guid)
         {
-            var revitElement = uiDoc.Document.GetElement(guid);
-            var elementId = GetElementId(revitElement);
-            return elementId;
+            return GetElementId(uiDoc.Document.GetElement(guid));
         }
 
         private List<ElementId> GetElementId(Element revitElement)
@@ -165,9 +163,9 @@ namespace Tallenex.Revit.Core.Services
                 if (revitElement is AssemblyInstance)
                 {
                     var asmInstance = CollectorUtils.GetElement(uiDoc.Document, revitElement.UniqueId) as AssemblyInstance;
-                    var x = new List<Element>();
-                    AssemblyUtils.GetAllLowestLevelSubcomonents(asmInstance, ref x);
-                    result.AddRange(x.Select(element => element.Id));
+                    var subcomponents = new List<Element>();
+                    AssemblyUtils.GetAllLowestLevelSubcomonents(asmInstance, ref subcomponents);
+                    result.AddRange(subcomponents.Select(element => element.Id));
                 }
                 else
                 {
@@ -194,9 +192,9 @@ namespace Tallenex.Revit.Core.Services
                     if (revitElement is AssemblyInstance)
                     {
                         var asmInstance = CollectorUtils.GetElement(uiDoc.Document, revitElement.UniqueId) as AssemblyInstance;
-                        var x = new List<Element>();
-                        AssemblyUtils.GetAllLowestLevelSubcomonents(asmInstance, ref x);
-                        result.AddRange(x.Select(element => element.Id));
+                        var subcomponents = new List<Element>();
+                        AssemblyUtils.GetAllLowestLevelSubcomonents(asmInstance, ref subcomponents);
+                        result.AddRange(subcomponents.Select(element => element.Id));
                     }
                     else
                     {
@@ -258,11 +256,8 @@ namespace Tallenex.Revit.Core.Services
         {
             // Only the idling executor is disposed, and other executor types are left to their
             // owner.
-            if (exe is RevitIdlingAsyncEventExecutor)
-            {
-                var executor = exe as RevitIdlingAsyncEventExecutor;
+            if (exe is RevitIdlingAsyncEventExecutor executor)
                 executor.Dispose();
-            }
         }
 
     }
