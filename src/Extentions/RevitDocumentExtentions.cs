@@ -77,8 +77,8 @@ namespace Tallenex.Revit.Core.Extentions
             // Set Write-access level for the schema (which is how the data is stored).
             schemaBuilder.SetWriteAccessLevel(AccessLevel.Public);
             // Create two string fields in the schema. 
-            FieldBuilder fieldBuilder1 = schemaBuilder.AddSimpleField(ProjectIdFieldName, typeof(string));
-            FieldBuilder fieldBuilder2 = schemaBuilder.AddSimpleField(ProjectEndpointFieldName, typeof(string));
+            schemaBuilder.AddSimpleField(ProjectIdFieldName, typeof(string));
+            schemaBuilder.AddSimpleField(ProjectEndpointFieldName, typeof(string));
 
             schemaBuilder.SetSchemaName(ProjectSchemaName);
 
@@ -92,8 +92,6 @@ namespace Tallenex.Revit.Core.Extentions
         /// <returns>IList of Element of model categories</returns>
         public static IList<Element> GetAllModelElements(this Document doc)
         {
-            List<Element> elements = new List<Element>();
-
             FilteredElementCollector fec = new FilteredElementCollector(doc);
 
             // No instance or type filter is applied, so element types in model categories are
@@ -143,11 +141,9 @@ namespace Tallenex.Revit.Core.Extentions
                 // OfClass narrows the collector in place. The result is lazy, so the collector
                 // runs when the caller enumerates.
                 sheets.OfClass(typeof(ViewSheet));
-                IEnumerable<ViewSheet> viewSheets =
-                    sheets.OfType<ViewSheet>();
-                return viewSheets;
+                return sheets.OfType<ViewSheet>();
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return new ViewSheet[0];
             }
@@ -162,10 +158,7 @@ namespace Tallenex.Revit.Core.Extentions
         {
             // Order matters: "./" becomes a space before dots and slashes are stripped, e.g.
             // "A./B.1/2" -> "A B.1/2" -> "A B1/2" -> "A B12".
-            var name = sheet.Name.Replace("./", " ");
-            var name1 = name.Replace(".", "");
-            var name2 = name1.Replace("/", "");
-            return name2;
+            return sheet.Name.Replace("./", " ").Replace(".", "").Replace("/", "");
         }
 
         /// <summary>
@@ -182,17 +175,17 @@ namespace Tallenex.Revit.Core.Extentions
                 File.Delete(fileName);
 
             // A view has been chosen, proceed with printing it
-            PrintManager prtmrg = document.PrintManager;
+            PrintManager printManager = document.PrintManager;
 
             // Select the Foxit PDF printer as the active printer
-            prtmrg.SelectNewPrintDriver("Foxit Reader PDF Printer");
+            printManager.SelectNewPrintDriver("Foxit Reader PDF Printer");
 
             // Use the path and name requested by the user
-            prtmrg.PrintToFile = true;
-            prtmrg.PrintToFileName = fileName;
+            printManager.PrintToFile = true;
+            printManager.PrintToFileName = fileName;
             // Current range prints only the view passed to SubmitPrint.
-            prtmrg.PrintRange = PrintRange.Current;;
-            prtmrg.SubmitPrint(view);
+            printManager.PrintRange = PrintRange.Current;
+            printManager.SubmitPrint(view);
         }
 
         /// <summary>
