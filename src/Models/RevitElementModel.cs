@@ -129,10 +129,9 @@ namespace Tallenex.Revit.Core.Models
                     case SpacialParam.Zone:
                         // Only mechanical spaces have a zone. Rooms and other spatial elements
                         // give an empty string.
-                        if (_element is Autodesk.Revit.DB.Mechanical.Space)
+                        if (_element is Autodesk.Revit.DB.Mechanical.Space space)
                         {
-                            var s = _element as Autodesk.Revit.DB.Mechanical.Space;
-                            return s.Zone.Name;
+                            return space.Zone.Name;
                         }
                         return string.Empty;
 

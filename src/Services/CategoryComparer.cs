@@ -18,8 +18,7 @@ namespace Tallenex.Revit.Core.Services
 
         public override int GetHashCode(CategoryDto obj)
         {
-            int hCode = obj.CategoryId.GetHashCode();
-            return hCode.GetHashCode();
+            return obj.CategoryId.GetHashCode();
         }
     }
 }

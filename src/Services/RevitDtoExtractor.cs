@@ -97,14 +97,11 @@ namespace Tallenex.Revit.Core.Services
             // Deferred query: GetParameterValue runs once per enumeration. It is read once here,
             // through ToList in GetElementDto. Parameters whose value resolves to null are
             // dropped.
-            var paramss = ParametersConstants.All.Keys.Select(parameter => new ParameterSyncDto
+            return ParametersConstants.All.Keys.Select(parameter => new ParameterSyncDto
             {
                 Name = ParametersConstants.All[parameter],
                 Value = GetParameterValue(e, parameter)
             }).Where(x => x.Value != null);
-
-
-            return paramss;
         }
 
         private object GetParameterValue(Element element, string parameterName)
@@ -117,8 +114,8 @@ namespace Tallenex.Revit.Core.Services
 
             // The lookup can yield an Element, and in that case its name is exported instead of a
             // parameter value.
-            if (parameter is Element) return (parameter as Element).Name;
-            if (parameter is Parameter) return GetValue(parameter as Parameter);
+            if (parameter is Element found) return found.Name;
+            if (parameter is Parameter revitParameter) return GetValue(revitParameter);
 
             else return null;
         }

@@ -13,11 +13,11 @@ namespace Tallenex.Revit.Core.Services
         IAsyncExecutor executor;
         ITableHeaders _headers;
 
-        public RevitElementModelFactory(Document doc, IAsyncExecutor executor, ITableHeaders Params)
+        public RevitElementModelFactory(Document doc, IAsyncExecutor executor, ITableHeaders headers)
         {
             this.executor = executor;
             this.doc = doc;
-            this._headers = Params;
+            this._headers = headers;
         }
 
         /// <summary>

@@ -52,8 +52,7 @@ namespace Tallenex.Revit.Core.Services
             {
                 list.Add(activeDoc.Document.GetElement(id));
             }
-            string[] r = list.Select(x => x.UniqueId).ToArray();
-            return r;
+            return list.Select(x => x.UniqueId).ToArray();
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace Tallenex.Revit.Core.Services
         /// Creating a tab that already exists throws, so the error is swallowed to let several
         /// buttons share one tab.
         /// </summary>
-        public void AddButton(string tabName, string PanelName, string buttonName, Type externalcommand, ImageSource image = null)
+        public void AddButton(string tabName, string panelName, string buttonName, Type externalcommand, ImageSource image = null)
         {
             try
             {
@@ -30,9 +30,9 @@ namespace Tallenex.Revit.Core.Services
             buttonName += " Debug";
             // Reuses an existing panel of the same name on the tab and creates one only when none
             // is found.
-            var panel = application.GetRibbonPanels(tabName).FirstOrDefault(x => x.Name == PanelName);
+            var panel = application.GetRibbonPanels(tabName).FirstOrDefault(x => x.Name == panelName);
             if (panel == null)
-                panel = application.CreateRibbonPanel(tabName, PanelName);
+                panel = application.CreateRibbonPanel(tabName, panelName);
             // The command is loaded by assembly path and full type name, so the type must be a
             // public class in a file-backed assembly.
             var button = new PushButtonData(buttonName,
