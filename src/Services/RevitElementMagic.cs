@@ -57,8 +57,8 @@ namespace Tallenex.Revit.Core.Services
 
         private void UnhideElements(List<ElementId> listToUnhide)
         {
-            // GetElementId returns null when lookup fails, so null and empty lists both mean
-            // nothing to unhide.
+            // GetElementId gives an empty list when lookup fails, so there is nothing to unhide.
+            // A null list means the same.
             if (listToUnhide == null) return;
             if (listToUnhide.Count == 0) return;
             try
@@ -87,8 +87,8 @@ namespace Tallenex.Revit.Core.Services
         {
             await exe.Run(() =>
             {
-                // GetElementId returns null for an unknown guid, which adds no ids.
-                var ids = guids.SelectMany(x => GetElementId(x) ?? new List<ElementId>()).ToArray();
+                // An unknown guid adds no ids.
+                var ids = guids.SelectMany(x => GetElementId(x)).ToArray();
                 uiDoc.Document.ActiveView.IsolateElementsTemporary(ids);
                 // Refreshes so the temporary isolation shows immediately.
                 uiDoc.RefreshActiveView();
@@ -144,12 +144,12 @@ namespace Tallenex.Revit.Core.Services
         #region private methods
 
         /// <summary>
-        /// Returns null if the guid resolves to no element, because the Element overload logs and
-        /// swallows the null argument.
+        /// Returns an empty list if the guid resolves to no element. The Element overload logs the
+        /// null argument and gives null, which is turned into no ids here.
         /// </summary>
         private List<ElementId> GetElementId(string guid)
         {
-            return GetElementId(uiDoc.Document.GetElement(guid));
+            return GetElementId(uiDoc.Document.GetElement(guid)) ?? new List<ElementId>();
         }
 
         private List<ElementId> GetElementId(Element revitElement)
@@ -217,7 +217,7 @@ namespace Tallenex.Revit.Core.Services
             await exe.Run(() =>
             {
                 // Same rule as IsolateElements: an unresolved guid adds no ids.
-                var elementsId = guids.SelectMany(x => GetElementId(x) ?? new List<ElementId>()).ToArray();
+                var elementsId = guids.SelectMany(x => GetElementId(x)).ToArray();
                 uiDoc.ActiveView.HideElementsTemporary(elementsId);
             }).ConfigureAwait(false);
         }
@@ -231,7 +231,7 @@ namespace Tallenex.Revit.Core.Services
         {
             return await exe.Run(() =>
             {
-                var idsToCheck = guids.SelectMany(x => GetElementId(x) ?? new List<ElementId>()).Distinct();
+                var idsToCheck = guids.SelectMany(x => GetElementId(x)).Distinct();
 
                 var result = idsToCheck.Select(x => uiDoc.Document.GetElement(x))
                                        .Select(x => new { guid = x.UniqueId, visible = !x.IsHidden(uiDoc.ActiveView) })
