@@ -51,10 +51,8 @@ namespace Autodesk.Revit.DB
         private readonly HashSet<ElementId> categoryIds;
 
         public ElementMulticategoryFilter(ICollection<BuiltInCategory> categories)
+            : this(categories.Select(c => new ElementId(c)).ToList())
         {
-            if (categories.Count == 0)
-                throw new ArgumentException("The list of categories is empty.", nameof(categories));
-            categoryIds = new HashSet<ElementId>(categories.Select(c => new ElementId(c)));
         }
 
         public ElementMulticategoryFilter(ICollection<ElementId> categoryIds)
